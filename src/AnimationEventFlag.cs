@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class AnimationEventFlag : MonoBehaviour {
     public void CapsuleDropSound() {
-        Singleton<SoundMgr>.GetInstance.PlaySFXNotPaused(Singleton<SoundMgr>.GetInstance.objMgr.souvenirCapsuleSound);
+        Singleton<SoundMgr>.GetInstance.PlaySFXNotPaused(Singleton<SoundMgr>.GetInstance.objMgr.souvenirCapsuleSound, 0f);
     }
 
     public void SouvenirAcquireSound() {

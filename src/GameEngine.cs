@@ -32,17 +32,17 @@ public class GameEngine : MonoBehaviour
                 {
                     // Plays Lobby BGM
                     case LobbyState.lobby:
-                        Singleton<SoundMgr>.GetInstance.SwapBGM(Singleton<SoundMgr>.GetInstance.objMgr.lobby);
+                        Singleton<SoundMgr>.GetInstance.SwapBGM(Singleton<SoundMgr>.GetInstance.objMgr.lobby, 0);
                         break;
 
                     // Plays Store BGM
                     case LobbyState.store:
-                        Singleton<SoundMgr>.GetInstance.SwapBGM(Singleton<SoundMgr>.GetInstance.objMgr.store);
+                        Singleton<SoundMgr>.GetInstance.SwapBGM(Singleton<SoundMgr>.GetInstance.objMgr.store, 0);
                         break;
 
                     // Switch to NextMatch BGM slot and play
                     case LobbyState.enemyList:
-                        Singleton<SoundMgr>.GetInstance.SwapBGM(Singleton<SoundMgr>.GetInstance.objMgr.nextMatch);
+                        Singleton<SoundMgr>.GetInstance.SwapBGM(Singleton<SoundMgr>.GetInstance.objMgr.nextMatch, 0);
                         break;
 
                     case LobbyState.plane:
@@ -50,7 +50,7 @@ public class GameEngine : MonoBehaviour
 
                     // Switch to Locker BGM slot and play
                     case LobbyState.locker:
-                        Singleton<SoundMgr>.GetInstance.SwapBGM(Singleton<SoundMgr>.GetInstance.objMgr.locker);
+                        Singleton<SoundMgr>.GetInstance.SwapBGM(Singleton<SoundMgr>.GetInstance.objMgr.locker, 0);
                         break;
                     case LobbyState.none:
                         break;

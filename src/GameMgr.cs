@@ -3831,7 +3831,7 @@ public class GameMgr : MonoBehaviour
 
 								isTimeFlowing = false;
 
-								yield return StartCoroutine(activePlayer.PlayerShoot(true));
+								yield return StartCoroutine(activePlayer.PlayerShoot(true, false));
 								yield return new WaitForSeconds(0.8f);
 
                                 foreach (var player in players)
@@ -3996,7 +3996,7 @@ public class GameMgr : MonoBehaviour
                             if (rnd < prob)
 							{
 								SoundMgr.GetInstance.PlaySFX(objMgr.goalSuccess);
-								yield return StartCoroutine(activePlayer.PlayerShoot());
+								yield return StartCoroutine(activePlayer.PlayerShoot(true, false));
 								yield return new WaitForSeconds(0.8f);
 
 								GoalMessage(0);
@@ -4007,7 +4007,7 @@ public class GameMgr : MonoBehaviour
 
 							else
 							{
-								yield return StartCoroutine(activePlayer.PlayerShoot(false));
+								yield return StartCoroutine(activePlayer.PlayerShoot(false, false));
 								SoundMgr.GetInstance.PlaySFX(objMgr.missDisappointed);
 								yield return new WaitForSeconds(0.8f);
 								GoalMessage(1);
@@ -4548,7 +4548,7 @@ public class GameMgr : MonoBehaviour
 			for (int i = 0; i < players.Length - 1; i++)
 			{
 				players[i].SetActive(true);
-				players[i].RunControl(false);
+				players[i].RunControl(false, false);
 				players[i].playerPhase = Player.PlayerPhase.ceremony;
 
 				temp.Add(players[i]);

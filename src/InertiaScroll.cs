@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections;
-using UnityEngine.UI.Extensions;
 
 // 관성 타입 스크롤
 public class InertiaScroll : PagingScrollViewControllerOnY, IBeginDragHandler, IEndDragHandler

@@ -23,6 +23,25 @@ public class AudienceAnimations {
     public Sprite highlight2;
 }
 
+public class TeamResources {
+    public string clubName;
+    public string hometown;
+    public Sprite logo;
+    public Sprite head;
+    public Sprite map;
+    public Sprite pre;
+    public Sprite face;
+    public Color teamColor;
+    public Color bgColor;
+    public UniformResources uniform;
+    public AudienceAnimations audAnim;
+}
+
+public class StoreResources {
+    public Color itemCardColor;
+    public Color infoWindowHeaderColor;
+}
+
 /// <summary>
 /// Scene-wide store of audio, sprites, materials and per-team art; arrays are indexed by team id or
 /// brand.

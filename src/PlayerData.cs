@@ -51,9 +51,9 @@ public class PlayerData : Singleton<PlayerData>
 
         iapMgr = GetComponent<IAPMgr>();
 
-        shoesNum = currentData.equippedShoes;
-
         LoadProgress();
+
+        shoesNum = currentData.equippedShoes;
     }
 
     void Start()

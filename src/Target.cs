@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
  using UnityEngine.UI;
 
-using Common;
 
 /// <summary>
 /// Timing target built from three sprite strips laid along local Z: a perfect strip centred on the

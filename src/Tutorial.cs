@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Common;
 
 /// <summary>
 /// Scene holder for the tutorial. It keeps the player and enemy references, the target prefabs, and

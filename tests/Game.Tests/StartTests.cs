@@ -1,0 +1,52 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StartTests : Play
+    {
+        [Fact]
+        public void FirstStartMakesANewSaveAndGoesToTheClubPick()
+        {
+            Start();
+            Wait(4f);
+            Assert.Equal(500, Pd.currentData.coins);
+            Assert.Equal("Initial Team Select", Engine.sceneName);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(folder, "PlayerInfo.dat")));
+        }
+
+        [Fact]
+        public void MainLoadsTheDataFilesInEnglish()
+        {
+            Start();
+            Assert.Equal(21, Object.FindObjectOfType<TeamData>().teamProperties.Count);
+            ItemData items = Object.FindObjectOfType<ItemData>();
+            Assert.Contains(items.shoesProperties, s => s.id == 55);
+            Assert.Contains(items.shoesProperties, s => s.id == 40);
+            Assert.Equal(6, items.coinProperties.Count);
+            Assert.Equal(230, items.souvenirProperties.Count);
+            Assert.Equal("Club 0", Pd.GetTeamInfo(0).nickName);
+        }
+
+        [Fact]
+        public void KoreanLanguageLoadsTheKoreanTexts()
+        {
+            Start(SystemLanguage.Korean);
+            Assert.Equal(LocalizationData.GetInstance.clubTable["Club0"], Pd.GetTeamInfo(0).nickName);
+            Assert.Matches("[\uAC00-\uD7A3]", Pd.GetTeamInfo(0).nickName);
+        }
+
+        [Fact]
+        public void ASaveWithAClubStartsInTheLobby()
+        {
+            Start();
+            Pd.currentData.itemPurchasedTeams.Add(4);
+            Pd.currentData.coins = 1234;
+            Pd.SaveProgress();
+            Restart();
+            Assert.Equal(1234, Pd.currentData.coins);
+            Wait(4f);
+            Assert.Equal("Lobby", Engine.sceneName);
+        }
+    }
+}
