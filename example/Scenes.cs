@@ -9,7 +9,11 @@ namespace Example
         internal static void Register(Dictionary<string, Action> table)
         {
             table["Main"] = MainScene;
+            table["Initial Team Select"] = InitialTeamSelectScene;
+            table["Lobby"] = LobbyScene;
+            table["Coin Flip"] = CoinFlipScene;
             table["Now Loading"] = NowLoadingScene;
+            table["New Play"] = NewPlayScene;
         }
     }
 }
