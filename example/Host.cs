@@ -140,7 +140,7 @@ namespace Example
             yield return "cleats owned " + string.Join(",", d.itemPurchasedShoes);
             yield return "souvenirs " + string.Join(",", d.itemOwningSouvenirs.Select((n, i) => n > 0 ? i + "x" + n : null).Where(s => s != null));
             yield return "records " + string.Join(",", d.teamRecord);
-            yield return "sound " + (d.bgmSetting ? "music off" : "music on") + ", " + (d.sfxSetting ? "effects off" : "effects on");
+            yield return "sound " + (d.bgmSetting ? "music on" : "music off") + ", " + (d.sfxSetting ? "effects on" : "effects off");
         }
 
         /// <summary>Everything a command may change: the save, the services' records, errors.</summary>

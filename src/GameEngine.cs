@@ -662,6 +662,7 @@ public class GameEngine : MonoBehaviour
 
     public void OnClickStoreShoesDetailShareBtn()
     {
+        OnClickShareButton();
     }
 
     public void OnClickLockerSouvenirInfoBtn(int product)
@@ -1549,14 +1550,16 @@ public class GameEngine : MonoBehaviour
     public void OnBGMToggle(bool isOn)
     {
         OnClickBtnSfx();
-        Singleton<PlayerData>.GetInstance.currentData.bgmSetting = isOn;
+        Singleton<PlayerData>.GetInstance.currentData.bgmSetting = !isOn;
+        Singleton<PlayerData>.GetInstance.SaveProgress();
         Singleton<SoundMgr>.GetInstance.ToggleBGM(isOn);
         toggleBgm.GetComponent<Animator>().SetTrigger(isOn ? "Off" : "On");
     }
     public void OnSFXToggle(bool isOn)
     {
         OnClickBtnSfx();
-        Singleton<PlayerData>.GetInstance.currentData.sfxSetting = isOn;
+        Singleton<PlayerData>.GetInstance.currentData.sfxSetting = !isOn;
+        Singleton<PlayerData>.GetInstance.SaveProgress();
         Singleton<SoundMgr>.GetInstance.ToggleSFX(isOn);
         toggleSfx.GetComponent<Animator>().SetTrigger(isOn ? "Off" : "On");
     }

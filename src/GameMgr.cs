@@ -986,6 +986,7 @@ public class GameMgr : MonoBehaviour
 		Player.positions = importantPositions;
 
 		PostMove(WhichTeam.none, false);
+		StartCoroutine(EnergyGuage());
 
 		for (int i = 0; i < 10; i++)
 		{
@@ -4673,7 +4674,7 @@ public class GameMgr : MonoBehaviour
 					              iTween.Hash("position", new Vector3(0, 0, -12), "time", 0.3f, "easetype", iTween.EaseType.linear));
 
 					iTween.MoveTo(activePlayer.runner,
-					              iTween.Hash("delay", 0.3f, "position", importantPositions["playerStandingPos"], "time", 1f, "easetype", iTween.EaseType.easeOutQuad, "onstart", "animplayer", "onstartparams", "ceremonykneeskate"));
+					              iTween.Hash("delay", 0.3f, "position", importantPositions["playerStandingPos"], "time", 1f, "easetype", iTween.EaseType.easeOutQuad, "onstart", "AnimPlayer", "onstartparams", "ceremonykneeskate"));
 					break;
 			}
 		}
@@ -5140,7 +5141,7 @@ public class GameMgr : MonoBehaviour
 		SoundMgr.GetInstance.StopSFX(objMgr.vuvuzella1);
 		pd.ModifyCoin(rewardCoin);
 		pd.SetRecord();
-		pd.isWonGameNext = false;
+		pd.isWonGameNext = true;
 
 		resultPopupAnim.SetTrigger("GoUp");
 

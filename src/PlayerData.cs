@@ -276,7 +276,7 @@ public class PlayerData : Singleton<PlayerData>
             EventHitBuilder builderFinish = new EventHitBuilder()
                .SetEventCategory("Gameplay")
                .SetEventAction("Play")
-               .SetEventLabel("Started")
+               .SetEventLabel("Finished")
                .SetEventValue(gameFinishIndex);
 
             ga.LogEvent(builderStart);

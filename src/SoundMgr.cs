@@ -64,11 +64,9 @@ public class SoundMgr : Singleton<SoundMgr>
             sfxSources.Add(sfx);
         }
 
-        // A true setting mutes: ToggleBGM(false) and ToggleSFX(false) actually unmute.
-        if (Singleton<PlayerData>.GetInstance.currentData.bgmSetting)
-            ToggleBGM(false);
-        if (Singleton<PlayerData>.GetInstance.currentData.sfxSetting)
-            ToggleSFX(false);
+        // A true setting is sound on; ToggleBGM(true) and ToggleSFX(true) mute.
+        ToggleBGM(!Singleton<PlayerData>.GetInstance.currentData.bgmSetting);
+        ToggleSFX(!Singleton<PlayerData>.GetInstance.currentData.sfxSetting);
     }
 
     /// <summary>

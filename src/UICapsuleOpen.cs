@@ -145,7 +145,7 @@ public class UICapsuleOpen : MonoBehaviour
                 selectedRarity.color = SouvenirPortrait.RarityColor(possibleLoots[i].rarity);
                 // With "#,##", 1234 prints as 1,234 and 0 prints as an empty string.
                 selectedPrice.text = possibleLoots[i].sellPrice.ToString("#,##");
-                SelectFromList(transform.GetSiblingIndex());
+                SelectFromList(i);
                 haloAnim.SetTrigger("Select");
                 break;
             }
