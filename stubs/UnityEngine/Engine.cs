@@ -398,6 +398,8 @@ namespace UnityEngine
             List<KeyValuePair<Component, Component>> created = new List<KeyValuePair<Component, Component>>();
             GameObject copy = CopyObject(source, null, map, created);
             copy.name = source.name + "(Clone)";
+            copy.transform.position = source.transform.position;
+            copy.transform.rotation = source.transform.rotation;
             foreach (KeyValuePair<Component, Component> c in created) CopyFields(c.Key, c.Value, map);
             foreach (KeyValuePair<Component, Component> c in created)
                 if (pendingAwake != null) pendingAwake.Add(c.Value);
