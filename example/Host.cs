@@ -42,7 +42,7 @@ namespace Example
             if (string.IsNullOrEmpty(folder)) folder = Path.Combine(Directory.GetCurrentDirectory(), "save");
             string lang = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
             SystemLanguage language = SystemLanguage.English;
-            if (!string.IsNullOrEmpty(lang)) Enum.TryParse(lang, true, out language);
+            if (!string.IsNullOrEmpty(lang) && !Enum.TryParse(lang, true, out language)) language = SystemLanguage.English;
             int.TryParse(Environment.GetEnvironmentVariable("GAME_SEED"), out int seed);
             Start(folder, language, seed);
         }
