@@ -113,6 +113,8 @@ namespace Example
             Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
             Toggle toggle = t.gameObject.components.OfType<Toggle>().FirstOrDefault();
             Button button = t.gameObject.components.OfType<Button>().FirstOrDefault();
+            Selectable s = (Selectable)toggle ?? button;
+            if (s != null && (!s.interactable || !s.isActiveAndEnabled)) throw new ArgumentException(path + " cannot be pressed now");
             if (toggle != null) toggle.isOn = !toggle.isOn;
             else if (button != null) button.onClick.Invoke();
             else throw new ArgumentException(path + " is no Button or Toggle");

@@ -41,6 +41,8 @@ namespace Game.Tests
         {
             Start();
             Pd.currentData.itemPurchasedTeams.Add(4);
+            Pd.currentData.itemPurchasedShoes.Add(55);
+            Pd.currentData.equippedShoes = 55;
             Pd.currentData.coins = 1234;
             Pd.SaveProgress();
             Restart();
