@@ -56,8 +56,9 @@ namespace Example
         /// <summary>ObjMgr's arrays, sized as the scripts index them (teams, brands, cleat and souvenir ids...).</summary>
         internal static void FillObjMgr(ObjMgr o)
         {
-            foreach (string f in new[] { "boxes", "pres", "heads", "maps", "audAnims", "uniforms", "specialBalloonsTex1", "specialBalloonsTex2" })
+            foreach (string f in new[] { "boxes", "pres", "heads", "maps", "uniforms", "specialBalloonsTex1", "specialBalloonsTex2" })
                 Size(o, f, 21);
+            Size(o, "audAnims", 26);
             Size(o, "cardColors", 5);
             Size(o, "cleatParticles", 5);
             Size(o, "coinThumbnails", 6);

@@ -170,6 +170,10 @@ public class Target : MonoBehaviour
         // first Initialize call.
         targetSprite = Resources.Load<Sprite>("Target/zzzz");
         effects = transform.Find("targetEffects");
+        // The result branches in CopyTargetAppear index the first four renderers, so the effects
+        // child needs at least four renderers. They are collected before it is hidden, since a
+        // hidden object's renderers are not found.
+        effectRenderers = effects.GetComponentsInChildren<Renderer>();
         effects.gameObject.SetActive(false);
 
 
@@ -188,10 +192,6 @@ public class Target : MonoBehaviour
         };
 
         successColor = new Color32(0x00, 0xF2, 0xFF, 0xFF);
-
-        // The result branches in CopyTargetAppear index the first four renderers, so the effects
-        // child needs at least four renderers.
-        effectRenderers = effects.GetComponentsInChildren<Renderer>();
 
 
         perfectZone = new GameObject("perfect");

@@ -54,14 +54,22 @@ namespace UnityEngine
         internal Burst[] bursts = new Burst[0];
         internal Color startColor = Color.white;
         internal float simulated;
+        /// <summary>Main module's looping and duration: a one-shot system stops by itself once its duration has run.</summary>
+        internal bool loop = true;
+        internal float duration = 5f;
+        private float playedAt;
 
-        public bool isStopped { get { return !playing; } }
+        public bool isStopped { get { return !playing || (!loop && Time.time >= playedAt + duration); } }
 
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
         public MainModule main { get { return new MainModule(this); } }
 
-        public void Play() { playing = true; }
+        public void Play()
+        {
+            playing = true;
+            playedAt = Time.time;
+        }
 
         public void Stop() { playing = false; }
 

@@ -10,7 +10,7 @@ namespace Game.Tests
         [Fact]
         public void NowLoadingLoadsTheMatchAfterItsPauseAndKeepsThePersistentObjects()
         {
-            Start();
+            StartWithClub();
             PlayerData pd = Pd;
             Engine.BuildScene("Now Loading");
             Wait(0.9f);
@@ -24,7 +24,7 @@ namespace Game.Tests
         [Fact]
         public void WaitForSecondsStallsWhileTimeIsStopped()
         {
-            Start();
+            StartWithClub();
             Engine.BuildScene("Now Loading");
             Time.timeScale = 0f;
             Wait(3f);

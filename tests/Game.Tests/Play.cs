@@ -20,6 +20,18 @@ namespace Game.Tests
             Host.Start(folder, language, 1);
         }
 
+        /// <summary>A start on a save that owns a club and a cleat, as after the first run.</summary>
+        protected void StartWithClub(int club = 3, int cleat = 55)
+        {
+            Start();
+            Pd.currentData.itemPurchasedTeams.Add(club);
+            Pd.currentData.playerClub = club;
+            Pd.currentData.itemPurchasedShoes.Add(cleat);
+            Pd.currentData.equippedShoes = cleat;
+            Pd.SaveProgress();
+            Restart();
+        }
+
         /// <summary>A restart of the program on the same data folder.</summary>
         protected void Restart() { Start(Application.systemLanguage); }
 
