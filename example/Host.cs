@@ -23,6 +23,8 @@ namespace Example
             UnityEngine.Purchasing.UnityPurchasing.Reset();
             Social.Reset();
             Tapdaq.AdManager.Reset();
+            Tapdaq.TDCallbacks.Reset();
+            RestoreStatics();
             Facebook.Unity.FB.Reset();
             GooglePlayGames.PlayGamesPlatform.Reset();
             Application.dataPath = dataFolder;
@@ -33,6 +35,23 @@ namespace Example
             Scenes.Register(Engine.scenes);
             Engine.sceneLoaded = name => Out.WriteLine(name.StartsWith("?") ? "scene: the table holds no scene " + name.Substring(1) : "scene: " + name);
             Engine.BuildScene("Main");
+        }
+
+        private static Dictionary<FieldInfo, object> statics;
+
+        /// <summary>The game's static fields as a fresh program has them: kept at the first start, put back at each later one.</summary>
+        private static void RestoreStatics()
+        {
+            if (statics != null)
+            {
+                foreach (KeyValuePair<FieldInfo, object> kv in statics) kv.Key.SetValue(null, kv.Value);
+                return;
+            }
+            statics = new Dictionary<FieldInfo, object>();
+            foreach (Type t in typeof(GameEngine).Assembly.GetTypes())
+                if (!t.ContainsGenericParameters)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) statics[f] = f.GetValue(null);
         }
 
         /// <summary>The settings: GAME_DATA_DIR, GAME_LANGUAGE, GAME_SEED.</summary>

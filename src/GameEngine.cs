@@ -274,9 +274,8 @@ public class GameEngine : MonoBehaviour
         DateTime nextTime = DateTime.ParseExact(pd.currentData.lastRewardedTime, "yyyyMMdd", CultureInfo.InvariantCulture);
         DateTime thisTime = DateTime.Now;
 
-        // Only the day of the month is compared. A gap of exactly one month, such as the 5th to
-        // the 5th, shows no daily reward, while any other change of date shows it.
-        if (thisTime.Day != nextTime.Day)
+        // Any change of date shows the daily reward.
+        if (thisTime.Date != nextTime.Date)
         {
             PutOnStack(popDayReward.gameObject);
             isLobby = false;
@@ -333,7 +332,9 @@ public class GameEngine : MonoBehaviour
         lobbyState = LobbyState.lobby;
 
         // Unity toggles report isOn, and it is inverted here, so a checked toggle passes false to
-        // the handlers and an unchecked one passes true.
+        // the handlers and an unchecked one passes true. They start as the save's settings.
+        toggleBgm.isOn = pd.currentData.bgmSetting;
+        toggleSfx.isOn = pd.currentData.sfxSetting;
         toggleBgm.onValueChanged.AddListener((value) => { OnBGMToggle(!value); });
         toggleSfx.onValueChanged.AddListener((value) => { OnSFXToggle(!value); });
 
@@ -861,9 +862,8 @@ public class GameEngine : MonoBehaviour
     {
         if (!isOwned)
         {
-            // The club can be bought only when coins are strictly greater than the price, so
-            // having exactly the price is not enough.
-            if (pd.currentData.coins > gd.teamProperties[myclubNum].price)
+            // The club can be bought when the coins cover the price.
+            if (pd.currentData.coins >= gd.teamProperties[myclubNum].price)
             {
                 PopFromStack();
                 pd.playerClubNum = myclubNum;
