@@ -182,5 +182,6 @@ public class AdBlockCard : MonoBehaviour {
             board.SetAdPrize(1, prizeID);
             pd.adWatchIndex = 1;
         }
+        pd.SaveProgress();
     }
 }

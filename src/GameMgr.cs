@@ -5076,7 +5076,7 @@ public class GameMgr : MonoBehaviour
         pd.adWatchIndex = 1;
         watchingAdAtFinish = false;
         rewardCoin *= 2;
-        resultPopupRewards.text = rewardCoin.ToString() + " Coins";
+        resultPopupRewards.text = string.Format(LocalizationData.GetInstance.gametextTable["rewardcoins"], rewardCoin);
 		resultPopupWin.transform.Find("Btn_Double").GetComponent<Button>().interactable = false;
 	}
 

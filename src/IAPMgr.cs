@@ -535,6 +535,7 @@ public class IAPMgr:MonoBehaviour, IStoreListener
                 Singleton<PlayerData>.GetInstance.currentData.itemPurchasedTeams.Add(id);
                 AdBoard.SetAdPrize(1, id);
             }
+            Singleton<PlayerData>.GetInstance.SaveProgress();
         }
     }
     public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)

@@ -18,10 +18,10 @@ public class TutorialWindow : MonoBehaviour
     IEnumerator OnClickEventInternal()
     {
         // The 0.7 s wait lets this window's Out animation play before the next window gets its In
-        // trigger.
+        // trigger. It is real time, since the tutorial holds the game paused.
         windowAnim.SetTrigger("Out");
         
-        yield return new WaitForSeconds(0.7f);
+        yield return new WaitForSecondsRealtime(0.7f);
 
         nextWindowAnim.SetTrigger("In");
 

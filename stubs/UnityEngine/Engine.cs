@@ -61,6 +61,7 @@ namespace UnityEngine
             sceneName = "";
             frameCount = 0;
             Time.Reset();
+            AudioListener.pause = false;
             Input.Clear();
             PlayerPrefs.Reload();
             Application.Reset();
