@@ -165,7 +165,7 @@ namespace Example
         }
 
         /// <summary>Everything a command may change: the save, the services' records, errors.</summary>
-        internal static List<string> Snapshot()
+        private static List<string> Snapshot()
         {
             List<string> s = State().ToList();
             s.Add("ads shown " + string.Join(",", Tapdaq.AdManager.shows.Select(x => x.adType)));
@@ -174,16 +174,13 @@ namespace Example
             s.Add("pages opened " + string.Join(",", Application.openedUrls));
             NativeShare share = UnityEngine.Object.FindObjectOfType<NativeShare>();
             if (share != null) s.Add("shares " + string.Join(",", share.requests.Select(r => r.kind)));
-            s.Add("errors " + Engine.errors.Count);
             return s;
         }
 
-        internal static void PrintChanges(List<string> before)
+        private static void PrintChanges(List<string> before, int errorsBefore)
         {
-            List<string> after = Snapshot();
-            foreach (string line in after.Except(before)) Out.WriteLine("  " + line);
-            int shown = before.Count(l => l.StartsWith("errors ")) > 0 ? int.Parse(before.First(l => l.StartsWith("errors ")).Substring(7)) : 0;
-            foreach (Exception ex in Engine.errors.Skip(shown)) Out.WriteLine("  exception: " + ex.GetType().Name + ": " + ex.Message);
+            foreach (string line in Snapshot().Except(before)) Out.WriteLine("  " + line);
+            foreach (Exception ex in Engine.errors.Skip(errorsBefore)) Out.WriteLine("  exception: " + ex.GetType().Name + ": " + ex.Message);
         }
 
         /// <summary>Runs one command; false when the program should end.</summary>
@@ -193,6 +190,7 @@ namespace Example
             if (w.Length == 0 || w[0].StartsWith("#")) return true;
             Out.WriteLine("> " + line.Trim());
             List<string> before = Snapshot();
+            int errorsBefore = Engine.errors.Count;
             try
             {
                 switch (w[0])
@@ -216,7 +214,7 @@ namespace Example
             {
                 Out.WriteLine("  " + ex.Message);
             }
-            if (w[0] != "screen" && w[0] != "state") PrintChanges(before);
+            if (w[0] != "screen" && w[0] != "state") PrintChanges(before, errorsBefore);
             if (Application.quitRequested)
             {
                 Out.WriteLine("the game quit");

@@ -35,12 +35,6 @@ public class EventHitBuilder
         this.value = value;
         return this;
     }
-
-    // "category/action/label=value".
-    internal string Text
-    {
-        get { return category + "/" + action + "/" + label + "=" + value; }
-    }
 }
 
 public class GoogleAnalyticsV4 : UnityEngine.MonoBehaviour

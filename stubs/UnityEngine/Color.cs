@@ -21,19 +21,9 @@ namespace UnityEngine
         public static Color cyan => new Color(0f, 1f, 1f, 1f);
         public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color yellow => new Color(1f, 0.92f, 0.016f, 1f);
-        internal static Color blue => new Color(0f, 0f, 1f, 1f);
-        internal static Color black => new Color(0f, 0f, 0f, 1f);
-        internal static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        internal static Color clear => new Color(0f, 0f, 0f, 0f);
 
         internal static Color LerpUnclamped(Color x, Color y, float t) => new Color(
             x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-
-        internal static Color Lerp(Color x, Color y, float t) => LerpUnclamped(x, y, Mathf.Clamp01(t));
-
-        internal static Color Multiply(Color c, float f) => new Color(c.r * f, c.g * f, c.b * f, c.a * f);
-        internal static Color Multiply(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-        internal static Color Add(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
 
         internal Color WithAlpha(float alpha) => new Color(r, g, b, alpha);
 
@@ -113,18 +103,6 @@ namespace UnityEngine
             if (c >= 'a' && c <= 'f') return c - 'a' + 10;
             if (c >= 'A' && c <= 'F') return c - 'A' + 10;
             return -1;
-        }
-
-        internal static string ToHtmlStringRGB(Color c)
-        {
-            Color32 c32 = Color32.FromColor(c);
-            return string.Format(CultureInfo.InvariantCulture, "{0:X2}{1:X2}{2:X2}", c32.r, c32.g, c32.b);
-        }
-
-        internal static string ToHtmlStringRGBA(Color c)
-        {
-            Color32 c32 = Color32.FromColor(c);
-            return string.Format(CultureInfo.InvariantCulture, "{0:X2}{1:X2}{2:X2}{3:X2}", c32.r, c32.g, c32.b, c32.a);
         }
     }
 }

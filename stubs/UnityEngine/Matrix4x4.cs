@@ -55,16 +55,6 @@ namespace UnityEngine
 
         internal static Matrix4x4 zero => new Matrix4x4();
 
-        internal static Matrix4x4 identity
-        {
-            get
-            {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = m.m11 = m.m22 = m.m33 = 1f;
-                return m;
-            }
-        }
-
         private double[] ToRowMajor()
         {
             double[] a = new double[16];
@@ -94,15 +84,6 @@ namespace UnityEngine
                     o[r * 4 + c] = s;
                 }
             return FromRowMajor(o);
-        }
-
-        internal float determinant
-        {
-            get
-            {
-                Cofactors(ToRowMajor(), out double det, out _);
-                return (float)det;
-            }
         }
 
         internal Matrix4x4 inverse
@@ -136,18 +117,6 @@ namespace UnityEngine
             };
         }
 
-        internal Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 t = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                    for (int c = 0; c < 4; c++)
-                        t[c + r * 4] = this[r + c * 4];
-                return t;
-            }
-        }
-
         internal static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             Quaternion n = Quaternion.Normalize(q);
@@ -168,46 +137,6 @@ namespace UnityEngine
             m.m33 = 1f;
             return m;
         }
-
-        internal static Matrix4x4 Translate(Vector3 v) => TRS(v, Quaternion.identity, Vector3.one);
-        internal static Matrix4x4 Rotate(Quaternion q) => TRS(Vector3.zero, q, Vector3.one);
-        internal static Matrix4x4 Scale(Vector3 v) => TRS(Vector3.zero, Quaternion.identity, v);
-
-        internal Vector3 GetPosition() => new Vector3(m03, m13, m23);
-
-        internal Vector3 lossyScale => new Vector3(
-            new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
-
-        internal Quaternion rotation
-        {
-            get
-            {
-                Vector3 c0 = new Vector3(m00, m10, m20).normalized;
-                Vector3 c1 = new Vector3(m01, m11, m21).normalized;
-                Vector3 c2 = new Vector3(m02, m12, m22).normalized;
-                return Quaternion.FromRotationMatrix(c0.x, c1.x, c2.x, c0.y, c1.y, c2.y, c0.z, c1.z, c2.z);
-            }
-        }
-
-        internal Vector3 MultiplyPoint(Vector3 p)
-        {
-            double x = (double)m00 * p.x + (double)m01 * p.y + (double)m02 * p.z + m03;
-            double y = (double)m10 * p.x + (double)m11 * p.y + (double)m12 * p.z + m13;
-            double z = (double)m20 * p.x + (double)m21 * p.y + (double)m22 * p.z + m23;
-            double w = (double)m30 * p.x + (double)m31 * p.y + (double)m32 * p.z + m33;
-            w = 1.0 / w;
-            return new Vector3((float)(x * w), (float)(y * w), (float)(z * w));
-        }
-
-        internal Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
-            (float)((double)m00 * p.x + (double)m01 * p.y + (double)m02 * p.z + m03),
-            (float)((double)m10 * p.x + (double)m11 * p.y + (double)m12 * p.z + m13),
-            (float)((double)m20 * p.x + (double)m21 * p.y + (double)m22 * p.z + m23));
-
-        internal Vector3 MultiplyVector(Vector3 v) => new Vector3(
-            (float)((double)m00 * v.x + (double)m01 * v.y + (double)m02 * v.z),
-            (float)((double)m10 * v.x + (double)m11 * v.y + (double)m12 * v.z),
-            (float)((double)m20 * v.x + (double)m21 * v.y + (double)m22 * v.z));
 
         public override string ToString()
         {

@@ -59,7 +59,6 @@ namespace UnityEngine
                     : Math.Atan2(-(m01 + m20), m00 - m21) - ez;
                 return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
             }
-            internal set { this = Euler(value.x, value.y, value.z); }
         }
 
         private static float WrapDegrees(double radians)
@@ -105,9 +104,6 @@ namespace UnityEngine
             return FromDoubles(q.x / n, q.y / n, q.z / n, q.w / n);
         }
 
-        internal Quaternion normalized => Normalize(this);
-        internal void Normalize() { this = Normalize(this); }
-
         internal static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             double len = Math.Sqrt((double)axis.x * axis.x + (double)axis.y * axis.y + (double)axis.z * axis.z);
@@ -116,8 +112,6 @@ namespace UnityEngine
             double s = Math.Sin(h) / len;
             return FromDoubles(axis.x * s, axis.y * s, axis.z * s, Math.Cos(h));
         }
-
-        internal static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
         internal static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
@@ -159,27 +153,11 @@ namespace UnityEngine
             return Normalize(q);
         }
 
-        internal static Quaternion FromToRotation(Vector3 from, Vector3 to)
-        {
-            Vector3 a = from.normalized, b = to.normalized;
-            float d = Vector3.Dot(a, b);
-            if (d >= 1f - 1e-6f) return identity;
-            if (d <= -1f + 1e-6f)
-            {
-                Vector3 axis = Vector3.Cross(Vector3.right, a);
-                if (axis.sqrMagnitude < 1e-6f) axis = Vector3.Cross(Vector3.up, a);
-                return AngleAxis(180f, axis);
-            }
-            return AngleAxis(Vector3.Angle(a, b), Vector3.Cross(a, b));
-        }
-
         internal static float Angle(Quaternion a, Quaternion b)
         {
             double d = Math.Min(Math.Abs((double)Dot(Normalize(a), Normalize(b))), 1.0);
             return d > 1.0 - 1e-7 ? 0f : (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
         }
-
-        internal static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
         internal static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
         {
@@ -205,13 +183,6 @@ namespace UnityEngine
             double wa = Math.Sin((1 - t) * theta) / sinTheta;
             double wb = Math.Sin(t * theta) / sinTheta;
             return Normalize(FromDoubles(wa * a.x + wb * bx, wa * a.y + wb * by, wa * a.z + wb * bz, wa * a.w + wb * bw));
-        }
-
-        internal static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
         }
 
         public override string ToString() =>

@@ -12,16 +12,12 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        internal abstract int Count { get; }
-
         public abstract void RemoveAllListeners();
     }
 
     public class UnityEvent : UnityEventBase
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
-
-        internal override int Count { get { return listeners.Count; } }
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
 
@@ -36,8 +32,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-        internal override int Count { get { return listeners.Count; } }
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 
