@@ -229,6 +229,7 @@ namespace Example
         private static void Main(string[] args)
         {
             Host.StartFromSettings();
+            foreach (string s in Host.State()) Host.Out.WriteLine("  " + s);
             TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
             string line;
             while ((line = input.ReadLine()) != null)
