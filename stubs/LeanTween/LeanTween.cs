@@ -54,9 +54,12 @@ public class LTDescr
 public static class LeanTween
 {
     private static readonly List<LTDescr> tweens = new List<LTDescr>();
-    private static int lastFrame;
 
-    static LeanTween() { Engine.frameUpdate += Update; }
+    static LeanTween()
+    {
+        Engine.frameUpdate += Update;
+        Engine.reset += cancelAll;
+    }
 
     /// <summary>Fades the alpha of the object's SpriteRenderer, UI Graphic or renderer material from its current value.</summary>
     public static LTDescr alpha(GameObject gameObject, float to, float time)
@@ -159,9 +162,6 @@ public static class LeanTween
 
     private static LTDescr Add(GameObject go, float time)
     {
-        // Engine.Reset starts the frame count again: tweens of the old run are dropped.
-        if (Engine.frameCount < lastFrame) cancelAll();
-        lastFrame = Engine.frameCount;
         LTDescr d = new LTDescr { go = go, hasObject = !ReferenceEquals(go, null), time = time, frame = Engine.frameCount };
         tweens.Add(d);
         return d;
@@ -192,8 +192,6 @@ public static class LeanTween
 
     private static void Update()
     {
-        if (Engine.frameCount < lastFrame) cancelAll();
-        lastFrame = Engine.frameCount;
         float dt = Time.deltaTime;
         foreach (LTDescr d in tweens.ToArray())
         {

@@ -27,6 +27,8 @@ namespace UnityEngine
         internal static Action<string> sceneLoaded;
         /// <summary>Runs every frame after the coroutines (the tween engines hook in here).</summary>
         internal static Action frameUpdate;
+        /// <summary>Runs at a fresh start (the tween engines drop their tweens here).</summary>
+        internal static Action reset;
         internal static readonly List<Exception> errors = new List<Exception>();
         internal static bool makePlaceholders;
         internal static string sceneName = "";
@@ -66,6 +68,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Application.Reset();
             Resources.Clear();
+            reset?.Invoke();
         }
 
         internal static void Later(Action action) { later.Add(action); }

@@ -28,10 +28,13 @@ public class iTween
     }
 
     private static readonly List<Tween> tweens = new List<Tween>();
-    private static int lastFrame;
     private const float Eps = 1e-5f;
 
-    static iTween() { Engine.frameUpdate += Update; }
+    static iTween()
+    {
+        Engine.frameUpdate += Update;
+        Engine.reset += Clear;
+    }
 
     private iTween() { }
 
@@ -63,17 +66,16 @@ public class iTween
         tweens.RemoveAll(t => t.dead);
     }
 
-    private static void CheckReset()
+    /// <summary>A fresh start of the engine drops the tweens of the old run.</summary>
+    private static void Clear()
     {
-        // Engine.Reset starts the frame count again: tweens of the old run are dropped.
-        if (Engine.frameCount < lastFrame) { foreach (Tween t in tweens) t.dead = true; tweens.Clear(); }
-        lastFrame = Engine.frameCount;
+        foreach (Tween t in tweens) t.dead = true;
+        tweens.Clear();
     }
 
     private static void Add(GameObject go, Hashtable table, Kind kind, float unit)
     {
         if (Object.IsNull(go)) return;
-        CheckReset();
         Dictionary<string, object> args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         if (table != null)
             foreach (DictionaryEntry e in table)
@@ -140,7 +142,6 @@ public class iTween
 
     private static void Update()
     {
-        CheckReset();
         float dt = Time.deltaTime;
         foreach (Tween t in tweens.ToArray())
         {
