@@ -769,6 +769,7 @@ public class GameEngine : MonoBehaviour
                 pd.shoesNum = productNum;
                 Singleton<SoundMgr>.GetInstance.PlaySFX(objMgr.equipCleat);
                 pd.currentData.equippedShoes = productNum;
+                pd.SaveProgress();
                 shoesLockerInfo.Find("Btn_Equip").Find("Text").GetComponent<Text>().text = Singleton<LocalizationData>.GetInstance.gametextTable["equipped"];
                 // Equipping closes the top window. This works when the info window is on top of
                 // the stack; called from somewhere else, it closes whatever window is there
@@ -898,6 +899,7 @@ public class GameEngine : MonoBehaviour
             midUI.color = objMgr.GetTeamResources(pd.playerClubNum).bgColor;
             clubMatching.Find("Event").Find("NewMatch").Find("MyClub").GetComponent<Image>().sprite = objMgr.GetTeamResources(myclubNum).logo;
             displayPlayer.SetBall(0);
+            pd.SaveProgress();
             Singleton<SoundMgr>.GetInstance.PlaySFX(objMgr.equipCleat);
         }
 

@@ -1597,7 +1597,7 @@ public class GameMgr : MonoBehaviour
 					PhaseCheck();
 				}
 
-				if (isControllable)
+				if (isControllable && !isPaused)
 				{
 					TouchGame();
                 }
@@ -1640,7 +1640,7 @@ public class GameMgr : MonoBehaviour
 					PhaseCheck();
 				}
 
-				if (isControllable)
+				if (isControllable && !isPaused)
 				{
 					TouchGame();
                 }
@@ -1707,7 +1707,7 @@ public class GameMgr : MonoBehaviour
 					gameCam.Interpolate(0.7f * (1f - (activeTarget.transform.position.z - node.transform.position.z) / floatSaved));
 				}
 
-				if (isControllable)
+				if (isControllable && !isPaused)
 				{
 					TouchGame();
                 }

@@ -85,6 +85,7 @@ public class SoundMgr : Singleton<SoundMgr>
             sourceGO.transform.parent = this.transform;
             sfxSources.Add(sourceGO.GetComponent<AudioSource>());
             freeSource = sourceGO.GetComponent<AudioSource>();
+            freeSource.mute = !Singleton<PlayerData>.GetInstance.currentData.sfxSetting;
         }
 
         return freeSource;
@@ -105,6 +106,7 @@ public class SoundMgr : Singleton<SoundMgr>
             GameObject sourceGO = Instantiate(sfxPrefab);
             sourceGO.transform.parent = this.transform;
             sourceGO.GetComponent<AudioSource>().ignoreListenerPause = true;
+            sourceGO.GetComponent<AudioSource>().mute = !Singleton<PlayerData>.GetInstance.currentData.sfxSetting;
             sfxSources.Add(sourceGO.GetComponent<AudioSource>());
             return sourceGO.GetComponent<AudioSource>();
         }
@@ -113,8 +115,7 @@ public class SoundMgr : Singleton<SoundMgr>
     }
 
     /// <summary>
-    /// Inverted flag: true mutes and false unmutes. sfxNotPaused is never touched, so those sources
-    /// ignore this setting.
+    /// Inverted flag: true mutes and false unmutes.
     /// </summary>
     public void ToggleSFX(bool isOn)
     {
@@ -127,6 +128,8 @@ public class SoundMgr : Singleton<SoundMgr>
             {
                 targetSources[i].mute = true;
             }
+            for (int i = 0; i < sfxNotPaused.Count; i++)
+                sfxNotPaused[i].mute = true;
         }
         else
         {
@@ -134,6 +137,8 @@ public class SoundMgr : Singleton<SoundMgr>
                 sfxSources[i].mute = false;
             for (int i = 0; i < targetSources.Count; i++)
                 targetSources[i].mute = false;
+            for (int i = 0; i < sfxNotPaused.Count; i++)
+                sfxNotPaused[i].mute = false;
         }
     }
 

@@ -254,6 +254,7 @@ public class Target : MonoBehaviour
 
         // Each target owns its own approach AudioSource and registers it with the sound manager.
         approachSource = GameObject.Instantiate(SoundMgr.GetInstance.targetPrefab).GetComponent<AudioSource>();
+        approachSource.mute = !Singleton<PlayerData>.GetInstance.currentData.sfxSetting;
         SoundMgr.GetInstance.targetSources.Add(approachSource);
     }
 

@@ -370,6 +370,8 @@ namespace Game.Tests
             Assert.Equal("+10", Text("Pnl_Lobby/Box_Shoe/Txt_Text"));
             Transform foot = GameObject.Find("DisplayPlayer").transform.Find("Foot_L");
             Assert.Equal(cleat.address + "(Clone)", Assert.Single(Enumerable.Range(0, foot.childCount).Select(i => foot.GetChild(i).name)));
+            Restart();
+            Assert.Equal(1, Pd.currentData.equippedShoes);
         }
 
         // Job 10: selling souvenirs.
@@ -463,6 +465,8 @@ namespace Game.Tests
             Assert.Equal(500, Coins);
             Assert.Equal(Pd.GetTeamInfo(7).nickName, Text("Pnl_Lobby/Txt_ClubName"));
             Assert.False(Shown("Pnl_Sellect Club"));
+            Restart();
+            Assert.Equal(7, Pd.currentData.playerClub);
         }
 
         // Job 12: opponent list and match start.

@@ -381,6 +381,35 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
         }
 
+        [Fact]
+        public void WithEffectsOffEveryEffectSourceOfTheMatchIsMutedThoseMadeLaterToo()
+        {
+            Match(edit: d => d.sfxSetting = false);
+            Wait(3.5f);
+            SoundMgr sm = SoundMgr.GetInstance;
+            for (int i = 0; i < 12; i++) sm.PlaySFX(sm.objMgr.buttonSound);
+            for (int i = 0; i < 6; i++) sm.PlaySFXNotPaused(sm.objMgr.buttonSound, 0f);
+            Assert.NotEmpty(sm.targetSources);
+            Assert.All(sm.sfxSources.Concat(sm.sfxNotPaused).Concat(sm.targetSources), s => Assert.True(s.mute));
+            Assert.All(sm.bgmSources, s => Assert.False(s.mute));
+        }
+
+        [Fact]
+        public void ATapDuringThePauseIsNotJudgedAndThePlayStaysFrozen()
+        {
+            Match();
+            Assert.True(Until(() => Touchable && Distance <= 0.12f, 30f));
+            int judged = gm.resultList.Count;
+            float energy = gm.currentFatigue, z = gm.activeTarget.transform.position.z;
+            Host.Click("GameMgr.OnClickPause");
+            Host.Tap();
+            Wait(1f);
+            Assert.Equal(judged, gm.resultList.Count);
+            Assert.Equal(energy, gm.currentFatigue);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(z, gm.activeTarget.transform.position.z);
+        }
+
         // ---- Job 16: half-time ---------------------------------------------------------------
 
         [Fact]
