@@ -109,7 +109,9 @@ namespace Example
             MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1))
                 ?? throw new ArgumentException("no method " + target);
-            object[] args = arg == null ? null : new[] { Parse(arg, m.GetParameters()[0].ParameterType) };
+            object[] args;
+            try { args = arg == null ? null : new[] { Parse(arg, m.GetParameters()[0].ParameterType) }; }
+            catch (InvalidCastException) { throw new ArgumentException(target + " takes no " + arg); }
             object result;
             try { result = m.Invoke(obj, args); }
             catch (TargetInvocationException ex) { Engine.Report(ex.InnerException); result = null; }
@@ -124,12 +126,18 @@ namespace Example
             return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>A Button's or Toggle's own listeners, found by its path in the scene.</summary>
+        /// <summary>A Button's or Toggle's own listeners, found by its path in the scene ("Name#k": the k-th child of that name, from 0).</summary>
         internal static void Press(string path)
         {
-            string[] parts = path.Split(new[] { '/' }, 2);
+            string[] parts = path.Split('/');
             GameObject root = GameObject.Find(parts[0]) ?? throw new ArgumentException("no object " + parts[0]);
-            Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+            Transform t = root.transform;
+            foreach (string part in parts.Skip(1))
+            {
+                int hash = part.LastIndexOf('#'), k = 0;
+                string name = hash > 0 && int.TryParse(part.Substring(hash + 1), out k) ? part.Substring(0, hash) : part;
+                t = t.children.Where(c => c.gameObject.name == name).ElementAtOrDefault(k) ?? throw new ArgumentException("no object " + part + " in " + Kit.Path(t));
+            }
             Toggle toggle = t.gameObject.components.OfType<Toggle>().FirstOrDefault();
             Button button = t.gameObject.components.OfType<Button>().FirstOrDefault();
             Selectable s = (Selectable)toggle ?? button;
@@ -146,7 +154,14 @@ namespace Example
             foreach (GameObject go in Engine.Objects())
                 if (go.activeInHierarchy)
                     foreach (Component c in go.components)
-                        if (c is Text t && t.enabled && !string.IsNullOrEmpty(t.text)) yield return "  " + Kit.Path(go.transform) + ": " + t.text;
+                        if (c is Text t && t.enabled && !string.IsNullOrEmpty(t.text) && t.color.a > 0f
+                            && go.components.OfType<CanvasRenderer>().All(r => r.alpha > 0f))
+                            yield return "  " + Kit.Path(go.transform) + ": " + t.text;
+            GameMgr gm = UnityEngine.Object.FindObjectOfType<GameMgr>();
+            if (gm != null && gm.activeTarget != null && gm.node != null
+                && (gm.fakeState == GameMgr.GameState.offense || gm.fakeState == GameMgr.GameState.defense || gm.fakeState == GameMgr.GameState.shootAtk))
+                yield return "  target: " + Mathf.Abs(gm.activeTarget.transform.position.z - gm.node.transform.position.z).ToString("0.00", CultureInfo.InvariantCulture)
+                    + " from the runner's node";
         }
 
         internal static IEnumerable<string> State()
@@ -172,6 +187,10 @@ namespace Example
             s.Add("purchases paid " + string.Join(",", UnityEngine.Purchasing.UnityPurchasing.paidIds) + "; unpaid " + string.Join(",", UnityEngine.Purchasing.UnityPurchasing.failedIds));
             s.Add("scores reported " + string.Join(",", Social.reports.Select(r => r.Key + "=" + r.Value)));
             s.Add("pages opened " + string.Join(",", Application.openedUrls));
+            s.Add("boards shown " + Social.leaderboardShown);
+            s.Add(Social.localUser.authenticated ? "signed in" : "signed out");
+            GoogleAnalyticsV4 ga = UnityEngine.Object.FindObjectOfType<GoogleAnalyticsV4>();
+            if (ga != null) s.Add("events " + string.Join(",", ga.events.Select(e => e.category + "/" + e.action + "/" + e.label)));
             NativeShare share = UnityEngine.Object.FindObjectOfType<NativeShare>();
             if (share != null) s.Add("shares " + string.Join(",", share.requests.Select(r => r.kind)));
             return s;

@@ -129,6 +129,9 @@ namespace Example
             GameObject restore = LobbyButton(settings.transform, "Btn_Restore", "restore", () => engine.RestorePurchase());
             LobbyButton(settings.transform, "Btn_Credit", null, () => engine.OnClickCreditBtn());
             LobbyButton(settings.transform, "Btn_Close", "close", () => engine.OnClickSettingWindow());
+            SettingsMgr settingsMgr = Add<SettingsMgr>(settings);
+            LobbyButton(settings.transform, "Btn_SoundOn", null, () => settingsMgr.OnClickSoundOnBtn());
+            LobbyButton(settings.transform, "Btn_SoundOff", null, () => settingsMgr.OnClickSoundOffBtn());
             GameObject credit = Ui("Pop_Credit", c, false);
             LobbyButton(credit.transform, "Btn_Close", "close", () => engine.OnClickCreditWindow());
             GameObject googleLog = Ui("Pop_GoogleLog", c, false);
@@ -153,6 +156,7 @@ namespace Example
             cleatsFreeCoin.SetActive(false);
             GameObject shopShoesInfo = Ui("Pnl_Product Information", shopShoes.transform, false);
             Transform shoesInfo = LobbyShoeWindow(shopShoesInfo.transform);
+            LobbyButton(shoesInfo, "Btn_Share", "share", () => engine.OnClickStoreShoesDetailShareBtn());
             GameObject shopButtons = Ui("Obj_Buttons", shoesInfo);
             GameObject buyGold = LobbyButton(shopButtons.transform, "Btn_BuyWithGold", null, () => engine.OnClickBuyShoesBtn());
             LobbyText(buyGold.transform, "Txt_Price", "");

@@ -31,6 +31,7 @@ namespace Example
             SoundMgr soundMgr = Add<SoundMgr>(sound);
             soundMgr.objMgr = objMgr;
             soundMgr.bgmPrefab = AudioPrefab("BGM");
+            soundMgr.bgmPrefab.GetComponent<AudioSource>().loop = true;
             soundMgr.sfxPrefab = AudioPrefab("SFX");
             soundMgr.targetPrefab = AudioPrefab("TargetSFX");
 

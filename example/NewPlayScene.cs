@@ -508,7 +508,8 @@ namespace Example
             GameObject effect = Ui("Cleat Effect", acquire.transform);
             board.productEffect = NewPlayText("Text", effect.transform);
             board.cleatEffect = effect;
-            NewPlayButton("Btn_Claim", acquire.transform, "claim");
+            // No script closes the prize panel: the scene's claim button hides it.
+            NewPlayButton("Btn_Claim", acquire.transform, "claim").GetComponent<Button>().onClick.AddListener(() => acquire.SetActive(false));
             return board;
         }
 
@@ -631,12 +632,13 @@ namespace Example
             return t;
         }
 
-        private static void NewPlayButton(string name, Transform parent, string key)
+        private static GameObject NewPlayButton(string name, Transform parent, string key)
         {
             GameObject go = Ui(name, parent);
             Add<Image>(go);
             Add<Button>(go);
             NewPlayLabel("Text", go.transform, key);
+            return go;
         }
 
         private static Image NewPlayImage(string name, Transform parent)

@@ -25,7 +25,11 @@ namespace UnityEngine
         public void SetInteger(string name, int value) { ints[name] = value; }
     }
 
-    public class AudioClip : Object { }
+    public class AudioClip : Object
+    {
+        /// <summary>Seconds the clip plays for; a blank placeholder clip lasts one second.</summary>
+        internal float length = 1f;
+    }
 
     public class AudioSource : Behaviour
     {
@@ -39,7 +43,17 @@ namespace UnityEngine
 
         public bool ignoreListenerPause { get; set; }
 
-        public bool isPlaying { get { return playAt >= 0f && Time.realtime >= playAt && (!AudioListener.pause || ignoreListenerPause); } }
+        /// <summary>A looping source (music) plays until stopped; any other plays for its clip's length.</summary>
+        internal bool loop;
+
+        public bool isPlaying
+        {
+            get
+            {
+                return playAt >= 0f && clip != null && Time.realtime >= playAt && (loop || Time.realtime < playAt + clip.length)
+                    && (!AudioListener.pause || ignoreListenerPause);
+            }
+        }
 
         public void Play() { playAt = Time.realtime; }
 

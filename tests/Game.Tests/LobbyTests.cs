@@ -328,7 +328,7 @@ namespace Game.Tests
         {
             Lobby();
             OpenFirstCleat();
-            Host.Click("GameEngine.OnClickStoreShoesDetailShareBtn");
+            Host.Press(C + ShoeInfo + "Btn_Share");
             Assert.Equal(new[] { NativeShare.Facebook }, Pd.GetComponent<NativeShare>().requests.Select(r => r.kind));
         }
 
@@ -663,7 +663,7 @@ namespace Game.Tests
 
         // Job 20: sound settings.
 
-        private static void PressSettingsToggle(string name)
+        private static void PressSettingsButton(string name)
         {
             Host.Press(C + "Pnl_UpUI/Btn_Settings");
             Host.Press(C + "Pnl_Settings/" + name);
@@ -673,7 +673,7 @@ namespace Game.Tests
         public void TheMusicToggleMutesTheMusicAcrossARestart()
         {
             Lobby();
-            PressSettingsToggle("Tgl_Music");
+            PressSettingsButton("Tgl_Music");
             Assert.All(Music, s => Assert.True(s.mute));
             Assert.All(Effects, s => Assert.False(s.mute));
             Restart();
@@ -686,7 +686,7 @@ namespace Game.Tests
         public void TheEffectsToggleMutesTheEffectsAcrossARestart()
         {
             Lobby();
-            PressSettingsToggle("Tgl_Effects");
+            PressSettingsButton("Tgl_Effects");
             Assert.All(Effects, s => Assert.True(s.mute));
             Assert.All(Music, s => Assert.False(s.mute));
             Restart();
@@ -710,7 +710,7 @@ namespace Game.Tests
         public void TheSettingsScreensSoundOffMutesMusicAndEffectsAcrossARestart()
         {
             Lobby();
-            new GameObject("Settings").AddComponent<SettingsMgr>().OnClickSoundOffBtn();
+            PressSettingsButton("Btn_SoundOff");
             Assert.All(Music.Concat(Effects), s => Assert.True(s.mute));
             Restart();
             Wait(0.1f);
@@ -722,7 +722,7 @@ namespace Game.Tests
         {
             Lobby(edit: d => { d.bgmSetting = false; d.sfxSetting = false; });
             Assert.All(Music.Concat(Effects), s => Assert.True(s.mute));
-            new GameObject("Settings").AddComponent<SettingsMgr>().OnClickSoundOnBtn();
+            PressSettingsButton("Btn_SoundOn");
             Assert.All(Music.Concat(Effects), s => Assert.False(s.mute));
             Restart();
             Wait(0.1f);

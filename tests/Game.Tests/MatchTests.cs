@@ -634,6 +634,8 @@ namespace Game.Tests
             int cleat = (int)Kit.Get(free, "prizeID");
             Assert.True(gm.adBoard.acquirePanel.activeSelf);
             Assert.Equal(Pd.GetShoesInfo(cleat).name, gm.adBoard.productName.text);
+            Host.Press("Canvas/AdBoard/Pnl_Acquire/Btn_Claim");
+            Assert.False(gm.adBoard.acquirePanel.activeSelf);
 
             AdBlockCard paid = gm.adBoard.adBlockCards[3];
             Assert.True(paid.buyBtn.gameObject.activeSelf);
@@ -658,6 +660,8 @@ namespace Game.Tests
             Match(tutorialSeen: false);
             AudienceAnim[] crowd = gm.GetComponent<AudienceMgr>().anims;
             Wait(6f);
+            Sprite[] idle = crowd.Select(a => a.GetComponent<SpriteRenderer>().sprite).ToArray();
+            Assert.All(idle, Assert.NotNull);
             Assert.Contains(Engine.Objects(), o => o.name == "Boom(Clone)");
             Assert.All(crowd, a => Assert.Equal(0, a.animState));
             Assert.Equal(24, gm.shadows.childCount);
@@ -668,6 +672,8 @@ namespace Game.Tests
             PlayTaps(() => false, 25f, GoodEdge * 0.8f, GoodEdge * 0.5f);
             Assert.InRange(Engine.Objects().Count(o => o.name == "Boom(Clone)"), 0, 1);
             Assert.Contains(crowd, a => a.animState > 0);
+            Assert.Contains(crowd, a => a.GetComponent<SpriteRenderer>().sprite != idle[Array.IndexOf(crowd, a)]);
+            Assert.Equal(10, SoundMgr.GetInstance.sfxSources.Count);
             Assert.True(FlyingObject.objectsOnField > 0);
             Assert.All(gm.flyingObjects.Where(f => f.isOnField), f => Assert.True(f.GetComponentInChildren<Renderer>().enabled));
             Assert.Equal(Referee.isRefreeOnField, gm.referees.Any(r => r.GetComponent<SpriteRenderer>().enabled));
