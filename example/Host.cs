@@ -111,7 +111,7 @@ namespace Example
                 ?? throw new ArgumentException("no method " + target);
             object[] args;
             try { args = arg == null ? null : new[] { Parse(arg, m.GetParameters()[0].ParameterType) }; }
-            catch (InvalidCastException) { throw new ArgumentException(target + " takes no " + arg); }
+            catch (Exception ex) when (ex is InvalidCastException || ex is OverflowException) { throw new ArgumentException(target + " takes no " + arg); }
             object result;
             try { result = m.Invoke(obj, args); }
             catch (TargetInvocationException ex) { Engine.Report(ex.InnerException); result = null; }
