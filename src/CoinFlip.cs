@@ -26,10 +26,10 @@ public class CoinFlip : MonoBehaviour
 			{
 				mgr.info.CrossFadeAlpha (0f, 0.5f, false);
 				mgr.arrows.SetActive (false);
-				// Rotation scales with screen width, so a swipe of the same fraction of the screen
-				// turns the coin by the same angle; on a 1600-pixel-wide screen, a 100-pixel swipe
+				// Rotation scales with the swipe's fraction of the screen width, so it turns the coin
+				// by the same angle on any screen; on a 1600-pixel-wide screen, a 100-pixel swipe
 				// turns it 100 degrees.
-				float rotateAmount = -Input.GetTouch (0).deltaPosition.x * 180f * (float) Screen.width /288000 ;
+				float rotateAmount = -Input.GetTouch (0).deltaPosition.x * 288000f / (180f * (float) Screen.width);
 				if (Input.GetTouch (0).deltaPosition.x > 0)
 				{
 					isSwipeGoingRight = true;

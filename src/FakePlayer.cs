@@ -122,6 +122,11 @@ public class FakePlayer : MonoBehaviour
     // 신발 종류를 교체합니다.
     public void ChangeShoes(string shoeName)
     {
+        if (shoesLeftFoot.childCount > 0)
+            Destroy(shoesLeftFoot.GetChild(0).gameObject);
+        if (shoesRightFoot.childCount > 0)
+            Destroy(shoesRightFoot.GetChild(0).gameObject);
+
         // shoeName is a prefab path under Resources; an unknown name makes Instantiate throw.
         GameObject leftShoes = Instantiate(Resources.Load<GameObject>("Store/Products/Shoes/" + shoeName));
         // The right shoe is cloned from the left instance before either is parented, so both start

@@ -1063,8 +1063,8 @@ public class GameMgr : MonoBehaviour
 		{
 			int randomTemp = Random.Range(0, 3);
 
-			temp2.Insert(0, temp2.Last());
-			temp2.Remove(temp2.Last());
+			temp2.Insert(0, temp2[randomTemp]);
+			temp2.RemoveAt(randomTemp + 1);
 		}
 
 		for (int i = 0; i < 3; i++)
@@ -1481,8 +1481,9 @@ public class GameMgr : MonoBehaviour
 		playerScore.text = playerTeamScore.ToString();
 		enemyScore.text = enemyTeamScore.ToString();
 
-		// Decide whether a user can touch a target, regarding to distance
-		if (activeTarget.isActiveAndEnabled)
+		// Decide whether a user can touch a target, regarding to distance; never while a souvenir
+		// popup or the capsule tutorial is open, so the tap that closes it is not judged
+		if (activeTarget.isActiveAndEnabled && !isOnOtherWindow && !pnlCapsuleTut.activeSelf)
 		{
 			// Taps count only once the active target is within targetThresholdDistance ahead of
 			// the node; a target already past the node also qualifies, because the difference is

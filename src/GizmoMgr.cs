@@ -11,6 +11,8 @@ public class GizmoMgr : MonoBehaviour
 
     void OnDrawGizmos()
     {
+        if (gameMgr == null)
+            gameMgr = GetComponent<GameMgr>();
         Gizmos.color = Color.magenta;
         Gizmos.DrawLine(new Vector3 (2.9f, 0, gameMgr.nodeBotPosition), new Vector3(-2.9f, 0, gameMgr.nodeBotPosition));
         Gizmos.DrawLine(new Vector3(2.9f, 0, gameMgr.nodeTopPosition), new Vector3(-2.9f, 0, gameMgr.nodeTopPosition));

@@ -183,7 +183,7 @@ public class Player : MonoBehaviour
 			}
 			else
 			{
-				if (gameMgr.fakeState.Equals(GameMgr.GameState.shootAtk) && renderers[0].enabled)
+				if (gameMgr.fakeState.Equals(GameMgr.GameState.shootAtk))
 				{
 					if (!isVisible)
 					{
@@ -191,7 +191,7 @@ public class Player : MonoBehaviour
 						ToggleVisibility(true);
 					}
 				}
-				else if (!gameMgr.fakeState.Equals(GameMgr.GameState.shootDef) && !renderers[0].enabled)
+				else if (!gameMgr.fakeState.Equals(GameMgr.GameState.shootDef) && renderers[0].enabled)
 				{
 					if (isVisible)
 					{
@@ -2104,10 +2104,10 @@ public class Player : MonoBehaviour
 		if (number != 11)
 		{
 			isRunning = false;
-			SetAnimSpeed(0.5f, 0.7f);
-			// iTween.Stop ends every running tween on the runner before the 1-unit forward drift.
-			// Number 11 skips the whole stop.
+			// iTween.Stop ends every running tween on the runner before the slow-down and the
+			// 1-unit forward drift. Number 11 skips the whole stop.
 			iTween.Stop(runner);
+			SetAnimSpeed(0.5f, 0.7f);
 			iTween.MoveAdd(runner, iTween.Hash("z", 1f, "time", 1f, "easetype", iTween.EaseType.easeOutQuad));
 			runnerTf.LookAt(gameMgr.activePlayer.transform);
 			yield return new WaitForSeconds(0.5f);
@@ -2148,9 +2148,14 @@ public class Player : MonoBehaviour
 	
 	public void ChangeShoes(string shoeName)
 	{
+		// Shoes fitted earlier under the foot bones are removed first.
+		if (shoesLeftFoot.childCount > 0)
+			Destroy(shoesLeftFoot.GetChild(0).gameObject);
+		if (shoesRightFoot.childCount > 0)
+			Destroy(shoesRightFoot.GetChild(0).gameObject);
+
 		// Resources.Load returns null for an unknown name, and Instantiate then throws. The right
-		// shoe is cloned from the left before either is parented. Shoes fitted earlier under the
-		// foot bones are left in place.
+		// shoe is cloned from the left before either is parented.
 		var leftShoe = Instantiate(Resources.Load<GameObject>("Store/Products/Shoes/" + shoeName));
 		var rightShoe = Instantiate(leftShoe);
 		leftShoe.transform.SetParent(shoesLeftFoot);

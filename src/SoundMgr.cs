@@ -92,8 +92,7 @@ public class SoundMgr : Singleton<SoundMgr>
     }
 
     /// <summary>
-    /// Sources created here are added to sfxSources, not sfxNotPaused, so later toggles and StopSFX
-    /// treat them as ordinary effects.
+    /// Sources created here join sfxNotPaused, so the pool of effects heard through a pause grows.
     /// </summary>
     private AudioSource GetFreeUnpausableSource()
     {
@@ -107,7 +106,7 @@ public class SoundMgr : Singleton<SoundMgr>
             sourceGO.transform.parent = this.transform;
             sourceGO.GetComponent<AudioSource>().ignoreListenerPause = true;
             sourceGO.GetComponent<AudioSource>().mute = !Singleton<PlayerData>.GetInstance.currentData.sfxSetting;
-            sfxSources.Add(sourceGO.GetComponent<AudioSource>());
+            sfxNotPaused.Add(sourceGO.GetComponent<AudioSource>());
             return sourceGO.GetComponent<AudioSource>();
         }
 

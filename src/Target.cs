@@ -415,9 +415,7 @@ public class Target : MonoBehaviour
         // while the game is paused with timeScale at zero.
         for (int i = 0; i < 8; i++)
         {
-            // Alpha is scaled by 0x100, so an alpha of exactly 1 gives 256, and the byte cast
-            // turns that into 0.
-            mat.SetColor("_Color", new Color32(successColor.r, successColor.g, successColor.b, (byte)(mat.color.a * 0x100)));
+            mat.SetColor("_Color", new Color32(successColor.r, successColor.g, successColor.b, (byte)(mat.color.a * 0xFF)));
             yield return new WaitForSecondsRealtime(0.05f);
             mat.SetColor("_Color", new Color(1, 1, 1, mat.color.a));
             yield return new WaitForSecondsRealtime(0.05f);

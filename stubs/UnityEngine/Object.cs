@@ -78,7 +78,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelf = true;
+        public bool activeSelf { get; internal set; } = true;
         internal bool isAsset;
         internal bool placeholder;
         internal bool keepOnLoad;

@@ -395,7 +395,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATapDuringThePauseIsNotJudgedAndThePlayStaysFrozen()
+        public void ATapDuringThePauseOrTheCapsuleTutorialIsNotJudgedAndThePlayStaysFrozen()
         {
             Match();
             Assert.True(Until(() => Touchable && Distance <= 0.12f, 30f));
@@ -408,6 +408,14 @@ namespace Game.Tests
             Assert.Equal(energy, gm.currentFatigue);
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(z, gm.activeTarget.transform.position.z);
+
+            // The touch that closes a window opened with the target in reach is not a hit either.
+            Host.Click("GameMgr.OnClickUnpause");
+            PlayerPrefs.SetInt("HasSeenCapsuleTut", 0);
+            gm.FirstCapsuleTutorial();
+            Host.Tap();
+            Assert.Equal(judged, gm.resultList.Count);
+            Assert.Equal(energy, gm.currentFatigue);
         }
 
         // ---- Job 16: half-time ---------------------------------------------------------------
