@@ -171,14 +171,14 @@ public class AdBlockCard : MonoBehaviour {
     /// </summary>
     public void AdRewardAdBlock() {
         if (adType == 0) {
-            // Add does not check for duplicates, so repeated rewards for the same card add the id
-            // again.
-            pd.currentData.itemPurchasedShoes.Add(prizeID);
+            if (!pd.currentData.itemPurchasedShoes.Contains(prizeID))
+                pd.currentData.itemPurchasedShoes.Add(prizeID);
             board.SetAdPrize(0, prizeID);
             pd.adWatchIndex = 1;
         }
         else if (adType == 1) {
-            pd.currentData.itemPurchasedTeams.Add(prizeID);
+            if (!pd.currentData.itemPurchasedTeams.Contains(prizeID))
+                pd.currentData.itemPurchasedTeams.Add(prizeID);
             board.SetAdPrize(1, prizeID);
             pd.adWatchIndex = 1;
         }

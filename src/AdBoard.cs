@@ -140,6 +140,7 @@ public class AdBoard : MonoBehaviour {
             brandName.text = data.brand;
             productName.text = data.name;
             productEffect.text = data.effect;
+            cleatEffect.SetActive(true);
             acquirePanel.SetActive(true);
         } 
         else if (prizeType == 1) {
@@ -147,7 +148,6 @@ public class AdBoard : MonoBehaviour {
             productImage.sprite = Singleton<SoundMgr>.GetInstance.objMgr.boxes[id];
             brandName.text = data.club;
             productName.text = data.nickName;
-            // Hiding the effect for teams is not undone for a later cleat prize on this panel.
             cleatEffect.SetActive(false);
             acquirePanel.SetActive(true);
         }

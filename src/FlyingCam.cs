@@ -21,7 +21,7 @@ public class FlyingCam : MonoBehaviour
 
             case PlaneState.flying:
                 {
-                    tr.position -= new Vector3(0, 0, 1);
+                    tr.position -= new Vector3(0, 0, 60f * Time.deltaTime);
                     break;
                 }
 

@@ -1064,10 +1064,8 @@ public class GameEngine : MonoBehaviour
         clubMatching.gameObject.transform.Find("Event").gameObject.SetActive(true);
         
         clubMatching.gameObject.transform.Find("Event").Find("NewMatch").Find("Btn_StartGold").Find("Text").Find("Cost").GetComponent<Text>().text = ((int)(pd.PlayersTeamInfo(false).costRate * 100f)).ToString();
-        // This compares against the untruncated float cost, while the start button charges the
-        // truncated int. A rate of 1.255 shows and charges 125 but needs more than 125.5 to enable
-        // the button.
-        if (pd.currentData.coins < (pd.PlayersTeamInfo(false).costRate * 100f))
+        // This compares against the truncated cost that the start button shows and charges.
+        if (pd.currentData.coins < (int)(pd.PlayersTeamInfo(false).costRate * 100f))
         {
             clubMatching.Find("Event").Find("NewMatch").Find("Btn_StartGold").GetComponent<Button>().interactable = false;
             clubMatching.Find("Event").Find("NewMatch").Find("Btn_StartGold").GetComponent<Image>().color = new Color32(143, 143, 143, 255);

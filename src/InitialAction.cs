@@ -258,6 +258,8 @@ public class InitialAction : MonoBehaviour
                 break;
 
             case SystemLanguage.Chinese:
+            case SystemLanguage.ChineseSimplified:
+            case SystemLanguage.ChineseTraditional:
                 result = 1;
                 break;
 

@@ -220,6 +220,7 @@ public class ItemCard : MonoBehaviour
         countText.text = owningNumber.ToString();
         productImage.sprite = Singleton<SoundMgr>.GetInstance.objMgr.souvenirs[data.id];
 
+        button.onClick.RemoveAllListeners();
         button.onClick.AddListener(TaskOnSouvenirLockerClick);
     }
 

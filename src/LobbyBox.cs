@@ -20,7 +20,7 @@ public class LobbyBox : MonoBehaviour {
     {
         iconText.text = level.ToString();
         textText.text = string.Format("{0}/{1}", level, maxLevel);
-        textImage.fillAmount = level / 10f;
+        textImage.fillAmount = level / (float)maxLevel;
 
     }
     public void SetShoeBox(int productNum)

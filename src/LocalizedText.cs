@@ -40,9 +40,7 @@ public class LocalizedText : MonoBehaviour {
         if (localizingTextMesh)
         {
             textKey = localizingTextMesh.text;
-            // TextMesh maps description to slot 0 and title to slot 2, the reverse of the Text
-            // mapping above.
-            if (type.Equals(TextType.description))
+            if (type.Equals(TextType.title))
             {
                 localizingTextMesh.font = LocalizationData.GetInstance.langFontTable[0];
             }

@@ -37,7 +37,7 @@ public class MyClubInfo : MonoBehaviour
             temp.manager = System.Convert.ToString(element.GetAttribute("Manager"));
             temp.numberOne = System.Convert.ToString(element.GetAttribute("NumberOne"));
             temp.numberTwo = System.Convert.ToString(element.GetAttribute("NumberTwo"));
-            temp.numberTen = System.Convert.ToString(element.GetAttribute("NumberThree"));
+            temp.numberTen = System.Convert.ToString(element.GetAttribute("NumberTen"));
 
             characterList.Add(temp);
 

@@ -43,6 +43,7 @@ public class PlayerData : Singleton<PlayerData>
         if (instance != this)
         {
             Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
 
@@ -234,22 +235,28 @@ public class PlayerData : Singleton<PlayerData>
     {
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Open(Application.persistentDataPath + "/PlayerInfo.dat", FileMode.OpenOrCreate);
-        if (file == null)
+        try
         {
-            currentData = new SavedData();
-        }
-        else if (file.Length == 0)
-        {
-            currentData = new SavedData();
-        }
-        else
-        {
-            SavedData data = bf.Deserialize(file) as SavedData;
-            currentData = data;
-        }
+            if (file == null)
+            {
+                currentData = new SavedData();
+            }
+            else if (file.Length == 0)
+            {
+                currentData = new SavedData();
+            }
+            else
+            {
+                SavedData data = bf.Deserialize(file) as SavedData;
+                currentData = data;
+            }
 
-        bf.Serialize(file, currentData);
-        file.Close();
+            bf.Serialize(file, currentData);
+        }
+        finally
+        {
+            file.Close();
+        }
 
         playerClubNum = currentData.playerClub;
         for (int i = 0; i < 21; i++)
@@ -260,7 +267,7 @@ public class PlayerData : Singleton<PlayerData>
         currentData.itemPurchasedShoes = currentData.itemPurchasedShoes.Distinct().ToList();
         currentData.itemPurchasedTeams = currentData.itemPurchasedTeams.Distinct().ToList();
 
-        hasSeenCapsuleTut = PlayerPrefs.GetInt("HasSeenCapsuleTut", 0) == 0;
+        hasSeenCapsuleTut = PlayerPrefs.GetInt("HasSeenCapsuleTut", 0) != 0;
     }
 
     void OnApplicationPause(bool isPaused)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
@@ -77,27 +78,27 @@ public class TeamData : MonoBehaviour {
             temp.probability = Convert.ToInt32(element.GetAttribute("Probability"));
             temp.defaultEnergy = int.Parse(element.GetAttribute("DefaultEnergy"));
             temp.maxEnergy = int.Parse(element.GetAttribute("MaxEnergy"));
-            temp.energyPerSecond = float.Parse(element.GetAttribute("EnergyPerSecond"));
+            temp.energyPerSecond = float.Parse(element.GetAttribute("EnergyPerSecond"), CultureInfo.InvariantCulture);
             temp.continentIdx = int.Parse(element.GetAttribute("Continent"));
             temp.description = locData.clubTable[element.GetAttribute("Description")];
             temp.price = int.Parse(element.GetAttribute("Price"));
-            temp.targetWidth = float.Parse(element.GetAttribute("TargetWidth"));
-            temp.targetVelocity = float.Parse(element.GetAttribute("TargetVelocity"));
+            temp.targetWidth = float.Parse(element.GetAttribute("TargetWidth"), CultureInfo.InvariantCulture);
+            temp.targetVelocity = float.Parse(element.GetAttribute("TargetVelocity"), CultureInfo.InvariantCulture);
             temp.shootTargetNum = int.Parse(element.GetAttribute("ShootTargetNum"));
-            temp.shootTargetDistancePivot = float.Parse(element.GetAttribute("ShootTargetDistancePivot"));
-            temp.shootTargetDistanceRange = float.Parse(element.GetAttribute("ShootTargetDistanceRange"));
-            temp.shootTargetWidthRange = float.Parse(element.GetAttribute("ShootTargetWidthRange"));
-            temp.shootTargetVelocity = float.Parse(element.GetAttribute("ShootTargetVelocity"));
+            temp.shootTargetDistancePivot = float.Parse(element.GetAttribute("ShootTargetDistancePivot"), CultureInfo.InvariantCulture);
+            temp.shootTargetDistanceRange = float.Parse(element.GetAttribute("ShootTargetDistanceRange"), CultureInfo.InvariantCulture);
+            temp.shootTargetWidthRange = float.Parse(element.GetAttribute("ShootTargetWidthRange"), CultureInfo.InvariantCulture);
+            temp.shootTargetVelocity = float.Parse(element.GetAttribute("ShootTargetVelocity"), CultureInfo.InvariantCulture);
             temp.bgmIndex = int.Parse(element.GetAttribute("BGMIdx"));
-            temp.costRate = float.Parse(element.GetAttribute("CostRate"));
-            temp.rewardRate = float.Parse(element.GetAttribute("RewardRate"));
+            temp.costRate = float.Parse(element.GetAttribute("CostRate"), CultureInfo.InvariantCulture);
+            temp.rewardRate = float.Parse(element.GetAttribute("RewardRate"), CultureInfo.InvariantCulture);
             temp.targetSuccessRecover = int.Parse(element.GetAttribute("TargetSuccessRecover"));
             temp.targetFailReduction = int.Parse(element.GetAttribute("TargetFailReduction"));
             temp.airObjectNum = int.Parse(element.GetAttribute("AirObjectsNum"));
             temp.maxLevel = int.Parse(element.GetAttribute("MaxLevel"));
             temp.passportIndex = int.Parse(element.GetAttribute("PassportIdx"));
             temp.ballIndex = int.Parse(element.GetAttribute("BallIndex"));
-			temp.groundSpeed = float.Parse(element.GetAttribute("GroundSpeed"));
+			temp.groundSpeed = float.Parse(element.GetAttribute("GroundSpeed"), CultureInfo.InvariantCulture);
             temp.doesCloudExists = bool.Parse(element.GetAttribute("Cloud"));
             if (temp.doesCloudExists)
             {

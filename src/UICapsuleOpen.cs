@@ -94,7 +94,7 @@ public class UICapsuleOpen : MonoBehaviour
                 {
                     pd.currentData.newSouvenir = true;
                 }
-                pd.newSouvenirList.Add(possibleLoots[i].id);
+                if (lootNumber[i] > 0) pd.newSouvenirList.Add(possibleLoots[i].id);
                 pd.currentData.itemOwningSouvenirs[possibleLoots[i].id] += lootNumber[i];
             }
             else if (possibleLoots[i].rarity == 5 && lootNumber[i] > 0)

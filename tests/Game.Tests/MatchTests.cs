@@ -740,6 +740,7 @@ namespace Game.Tests
         public void TheCapsuleTutorialSeenIsKeptInThePreferencesAcrossARestart()
         {
             Match(tutorialSeen: false);
+            Assert.False(Pd.hasSeenCapsuleTut);
             Assert.Equal(HitResult.perfect, TapAt(-0.12f, 0.12f));
             Assert.True(Until(() => gm.pnlCapsuleTut.activeSelf, 5f));
             Assert.Equal(0, gm.perfectCount);
@@ -748,7 +749,7 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             Restart();
             Assert.Equal(1, PlayerPrefs.GetInt("HasSeenCapsuleTut"));
-            Assert.False(Pd.hasSeenCapsuleTut);
+            Assert.True(Pd.hasSeenCapsuleTut);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,25 @@ namespace Game.Tests
             Assert.Equal(6, items.coinProperties.Count);
             Assert.Equal(230, items.souvenirProperties.Count);
             Assert.Equal("Club 0", Pd.GetTeamInfo(0).nickName);
+            Assert.Equal("Striker 0", MyClubInfo.Read("Game_Data")[0].numberTen);
+        }
+
+        [Fact]
+        public void ADeviceWritingDecimalsWithACommaReadsTheClubsDecimalsAsWritten()
+        {
+            Start();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Team_Properties team = TeamData.Read("Game_Data")[0];
+                Assert.Equal(2.4f, team.targetWidth);
+                Assert.Equal(0.5f, team.costRate);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
