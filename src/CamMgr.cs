@@ -214,12 +214,12 @@ public class CamMgr : MonoBehaviour {
 					// Maps the runner's offset from the pivot onto two screen axes. For a player
 					// at (2.5, 0, -16), the point is (5, 0, -4), so xFrac = 1 and zFrac = 1, and
 					// the target is (-5.5+5-1.1, -11.4-3.7, -10.9-2.5) = (-1.6, -15.1, -13.4).
-					cameraZoomPoint = gameMgr.activePlayer.transform.position - ((Vector3) worldSpacePivot);
+					cameraZoomPoint = gameMgr.activePlayer.transform.position - worldSpacePivot;
 
 					float xFrac = cameraZoomPoint.x / 5;
 					float zFrac = cameraZoomPoint.z / -4;
 
-					targetLocation = ((Vector3) cameraSpacePivot) + xBase * xFrac + zBase * zFrac;
+					targetLocation = cameraSpacePivot + xBase * xFrac + zBase * zFrac;
 
 					EasingMove();
 					break;

@@ -29,7 +29,7 @@ public class CoinFlip : MonoBehaviour
 				// Rotation scales with the swipe's fraction of the screen width, so it turns the coin
 				// by the same angle on any screen; on a 1600-pixel-wide screen, a 100-pixel swipe
 				// turns it 100 degrees.
-				float rotateAmount = -Input.GetTouch (0).deltaPosition.x * 288000f / (180f * (float) Screen.width);
+				float rotateAmount = -Input.GetTouch (0).deltaPosition.x * 288000f / (180f * Screen.width);
 				if (Input.GetTouch (0).deltaPosition.x > 0)
 				{
 					isSwipeGoingRight = true;

@@ -1313,7 +1313,7 @@ public class GameEngine : MonoBehaviour
 
         // Team ids 0 to 20 are listed in order, and positions 11 and 13 are skipped below, so
         // those two teams are never offered in the shop.
-        List<int> teamOrder = Enumerable.ToList(Enumerable.Range(0, 21));
+        List<int> teamOrder = Enumerable.Range(0, 21).ToList();
 
         for (int i = 0; i < shoeProps.Count; i++)
         {

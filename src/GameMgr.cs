@@ -3986,7 +3986,7 @@ public class GameMgr : MonoBehaviour
 
 							// Chance that a missed shot still goes in is the square of the share
 							// of targets hit. Example: 2 of 4 hit gives 0.25.
-							float prob = Mathf.Pow(((float)currentShootTarget / (float)numOfShootTarget), 2);
+							float prob = Mathf.Pow(((float)currentShootTarget / numOfShootTarget), 2);
 							float rnd = Random.value;
 
                             foreach (var player in players)
@@ -5271,7 +5271,7 @@ public class GameMgr : MonoBehaviour
 		if (isCoin == true)
 		{
 			// Uses the first idle burst; First throws if every burst in the pool is still playing.
-			tempPs = coinBursts.Cast<ParticleSystem>().Where(particle => particle.isStopped == true).First();
+			tempPs = coinBursts.Where(particle => particle.isStopped == true).First();
 
 			Vector3 targetPos = tr.position;
 			targetPos.y = 0.3f;
@@ -5628,7 +5628,7 @@ public class GameMgr : MonoBehaviour
 			{
 				if (FlyingObject.objectsOnField < FlyingObject.objectLimit)
 				{
-					List<FlyingObject> objList = flyingObjects.Cast<FlyingObject>().Where(obj => obj.isOnField == false).ToList();
+					List<FlyingObject> objList = flyingObjects.Where(obj => obj.isOnField == false).ToList();
 
 					if (objList.Count > 0)
 					{

@@ -44,7 +44,7 @@ public class Test : MonoBehaviour
         float  randomX = Random.Range(borderLeft.position.x, borderRight.position.x);
         float randomY = Random.Range(borderBottom.position.y, borderTop.position.y);
 
-        GameObject boom = (GameObject)Instantiate(boomPrefab, new Vector2(randomX, randomY), Quaternion.identity);
+        GameObject boom = Instantiate(boomPrefab, new Vector2(randomX, randomY), Quaternion.identity);
         isSpawn = true;
         // The explosion lives 4 seconds, well under the 20-second interval, so at most one exists
         // at a time.
@@ -64,7 +64,7 @@ public class Test : MonoBehaviour
         }
         else if (isDestroyed)
         {
-            GameObject fire = (GameObject)Instantiate(firePrefab, new Vector2(x, y), Quaternion.identity);
+            GameObject fire = Instantiate(firePrefab, new Vector2(x, y), Quaternion.identity);
             yield return new WaitForSeconds(2.2f);
             Destroy(fire);
         }
