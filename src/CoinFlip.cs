@@ -18,7 +18,6 @@ public class CoinFlip : MonoBehaviour
 
 	void Update () 
 	{
-		bool goRight = true;
 		if (canSpin && Input.touchCount > 0) {
 			mgr.info.CrossFadeAlpha (0f, 0.5f, false);
 			mgr.arrows.SetActive (false);
@@ -58,7 +57,7 @@ public class CoinFlip : MonoBehaviour
 						finalRotateVal += 7.5f;
 					}
 				}
-				else if (isSwipeGoingRight == goRight)
+				else if (isSwipeGoingRight == true)
 				{
 					if (offdef == 0) {
 						finalRotateVal -= 7;

@@ -869,9 +869,8 @@ public class GameEngine : MonoBehaviour
                 PopFromStack();
                 pd.playerClubNum = myclubNum;
                 userClubImage.sprite = objMgr.GetTeamResources(myclubNum).logo;
-                int temp;
                 // Both the runtime club and the saved club are set to the chosen id.
-                pd.playerClubNum = pd.currentData.playerClub = temp = myclubNum;
+                pd.playerClubNum = pd.currentData.playerClub = myclubNum;
                 objMgr.SetUniform(true, myclubNum);
                 midUI.color = objMgr.GetTeamResources(pd.playerClubNum).bgColor;
                 pd.currentData.itemPurchasedTeams.Add(myclubNum);
@@ -893,8 +892,7 @@ public class GameEngine : MonoBehaviour
             PopFromStack();
             pd.playerClubNum = myclubNum;
             userClubImage.sprite = objMgr.GetTeamResources(myclubNum).logo;
-            int temp;
-            pd.playerClubNum = pd.currentData.playerClub = temp = myclubNum;
+            pd.playerClubNum = pd.currentData.playerClub = myclubNum;
             objMgr.SetUniform(true, myclubNum);
             midUI.color = objMgr.GetTeamResources(pd.playerClubNum).bgColor;
             clubMatching.Find("Event").Find("NewMatch").Find("MyClub").GetComponent<Image>().sprite = objMgr.GetTeamResources(myclubNum).logo;

@@ -5477,8 +5477,7 @@ public class GameMgr : MonoBehaviour
                     }
                 }
 
-				float temp = currentFatigue / maxFatigue;
-				fatigueLeft.fillAmount = temp;
+				fatigueLeft.fillAmount = currentFatigue / maxFatigue;
 			}
 
 			fatigueText.text = Mathf.RoundToInt(currentFatigue).ToString();

@@ -226,8 +226,7 @@ public class PlayerData : Singleton<PlayerData>
     {
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Create(Application.persistentDataPath + "/PlayerInfo.dat");
-        var data = currentData;
-        bf.Serialize(file, data);
+        bf.Serialize(file, currentData);
         file.Close();
     }
 
@@ -247,8 +246,7 @@ public class PlayerData : Singleton<PlayerData>
             }
             else
             {
-                SavedData data = bf.Deserialize(file) as SavedData;
-                currentData = data;
+                currentData = bf.Deserialize(file) as SavedData;
             }
 
             bf.Serialize(file, currentData);
