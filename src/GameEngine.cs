@@ -271,11 +271,11 @@ public class GameEngine : MonoBehaviour
         lobbyHolder.localPosition = new Vector3(1500, -129, 0);
         // The last reward date is stored as yyyyMMdd text, so a value in any other format makes
         // ParseExact throw and Start stops here.
-        DateTime nextTime = DateTime.ParseExact(pd.currentData.lastRewardedTime, "yyyyMMdd", CultureInfo.InvariantCulture);
+        DateTime lastRewardTime = DateTime.ParseExact(pd.currentData.lastRewardedTime, "yyyyMMdd", CultureInfo.InvariantCulture);
         DateTime thisTime = DateTime.Now;
 
         // Any change of date shows the daily reward.
-        if (thisTime.Date != nextTime.Date)
+        if (thisTime.Date != lastRewardTime.Date)
         {
             PutOnStack(popDayReward.gameObject);
             isLobby = false;

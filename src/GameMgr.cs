@@ -1797,11 +1797,11 @@ public class GameMgr : MonoBehaviour
 												Random.Range(nodeBotPosition, nodeTopPosition)
 											);
 
-		float timePond = playerMoveTimePivot + Random.Range(-playerMoveTimeRange, playerMoveTimeRange);
+		float moveTime = playerMoveTimePivot + Random.Range(-playerMoveTimeRange, playerMoveTimeRange);
 
 		// Move to a random point, then repeat on completion
 		iTween.MoveTo(activePlayer.runner, iTween.Hash("position", randomSpread,
-															  "time", timePond,
+															  "time", moveTime,
 															  "easetype", iTween.EaseType.easeInOutQuad,
 															  "oncomplete", "PlayerRandomMove",
 															  "oncompletetarget", this.gameObject));

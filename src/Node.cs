@@ -51,7 +51,7 @@ public class Node : MonoBehaviour {
         
     }
 
-    public IEnumerator NodeBlinkingasdf() {
+    public IEnumerator NodeAlphaBlinking() {
 
         isFollowing = false;
         // Five off/on cycles of 0.1 s each, about 0.5 s of scaled time, ending fully visible.
@@ -72,9 +72,9 @@ public class Node : MonoBehaviour {
     }
 
     //Show shootable nodes
-    public IEnumerator NodeBlinking(Color newNode) {
+    public IEnumerator NodeBlinking(Color newColor) {
 
-        nodeMat.SetColor("_Color", newNode);
+        nodeMat.SetColor("_Color", newColor);
 
         // Waits use realtime, so the blink still runs while Time.timeScale is 0; it takes about
         // 0.5 s.
