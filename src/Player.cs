@@ -1402,7 +1402,7 @@ public class Player : MonoBehaviour
 						// Started targets are paused for the pass, which keeps Update from
 						// charging or moving their enemies. Only the targets collected here are
 						// restarted afterwards.
-						var startedTarget = gameMgr.targets.Cast<Target>().Where(tar => tar.started).ToList();
+						var startedTarget = gameMgr.targets.Where(tar => tar.started).ToList();
 						if (startedTarget.Count > 0)
 						{
 							for (var i = 0; i < startedTarget.Count; i++)
