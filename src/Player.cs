@@ -61,7 +61,6 @@ public class Player : MonoBehaviour
 	[SerializeField] private bool isVisible = true;
 
 	private bool shoot;
-	private static Dictionary<string, int> hv;
 
 
 	private void Awake()
