@@ -5774,8 +5774,7 @@ public class GameMgr : MonoBehaviour
     {
         // Cost is 50 plus 10 per attempt, capped at 5 attempts. Example: 3 attempts costs 80; the
         // maximum is 100.
-        float temp = 50f + 10f * Mathf.Clamp(shootAttempt, 0, 5);
-        return -temp;
+        return -(50f + 10f * Mathf.Clamp(shootAttempt, 0, 5));
     }
 
     /// <summary>
@@ -5822,8 +5821,7 @@ public class GameMgr : MonoBehaviour
                 if (Random.value < 0.05f)
                 {
                     isTouchable = false;
-                    int id = Random.Range(90, 99);
-                    StartCoroutine(GetSecretSouvenir(id));
+                    StartCoroutine(GetSecretSouvenir(Random.Range(90, 99)));
                 }
             }
         }
