@@ -76,7 +76,7 @@ public class SoundMgr : Singleton<SoundMgr>
     private AudioSource GetFreeSource()
     {
         // get a free source that is not playing any audio
-        AudioSource freeSource = sfxSources.Where<AudioSource>(item => !item.isPlaying).FirstOrDefault<AudioSource>();
+        AudioSource freeSource = sfxSources.Where(item => !item.isPlaying).FirstOrDefault();
 
         // if no free source found create one
         if (freeSource == null)
@@ -97,7 +97,7 @@ public class SoundMgr : Singleton<SoundMgr>
     private AudioSource GetFreeUnpausableSource()
     {
         // get a free source that is not playing any audio
-        AudioSource freeSource = sfxNotPaused.Where<AudioSource>(item => !item.isPlaying).FirstOrDefault<AudioSource>();
+        AudioSource freeSource = sfxNotPaused.Where(item => !item.isPlaying).FirstOrDefault();
 
         // if no free source found create one
         if (freeSource == null)
