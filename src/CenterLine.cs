@@ -8,7 +8,7 @@ public class CenterLine : MonoBehaviour {
 	public Transform tr;
 	SpriteRenderer[] renderers;
 
-	bool isOnField = false;
+	bool isHidden = false;
 
 	void Awake()
 	{
@@ -26,7 +26,7 @@ public class CenterLine : MonoBehaviour {
 	public void SetPosition(bool isAppearing)
 	{
 		// A move only happens while the line is hidden, so a visible line is never jumped.
-		if (isOnField) {
+		if (isHidden) {
 			if (isAppearing) {
 				// Appearing places it at -25, which is past the -22 cutoff, so Update keeps it
 				// hidden.
@@ -45,9 +45,7 @@ public class CenterLine : MonoBehaviour {
 
 	void ToggleRendering(bool on)
 	{
-		// isOnField is true while the renderers are off, which is the reverse of what the name
-		// suggests.
-		isOnField = !on;
+		isHidden = !on;
 		for (int i = 0; i < renderers.Length; i++) {
 			renderers [i].enabled = on;
 		}

@@ -1214,9 +1214,9 @@ public class GameEngine : MonoBehaviour
         }
         // New souvenirs come first, then the rest, and the pages below are built from this
         // combined order.
-        List<ItemCard> itemCardSouvenirTweet = new List<ItemCard>();
-        itemCardSouvenirTweet.AddRange(itemSouvenirNews);
-        itemCardSouvenirTweet.AddRange(itemCardSouvenirs);
+        List<ItemCard> itemCardSouvenirsInOrder = new List<ItemCard>();
+        itemCardSouvenirsInOrder.AddRange(itemSouvenirNews);
+        itemCardSouvenirsInOrder.AddRange(itemCardSouvenirs);
 
         // Counts pages of six cards, always keeping at least one so an empty locker still shows a
         // blank page. For example 0 cards gives 1 page, 6 cards gives 1 page and 7 cards gives 2
@@ -1242,8 +1242,8 @@ public class GameEngine : MonoBehaviour
             }
         }
 
-        pages = itemCardSouvenirTweet.Count / 6;
-        if (itemCardSouvenirTweet.Count % 6 > 0 || itemCardSouvenirTweet.Count == 0) pages++;
+        pages = itemCardSouvenirsInOrder.Count / 6;
+        if (itemCardSouvenirsInOrder.Count % 6 > 0 || itemCardSouvenirsInOrder.Count == 0) pages++;
         for (int j = 0; j < pages; j++)
         {
             GameObject emptygroup = Instantiate(emptyLocker);
@@ -1252,11 +1252,11 @@ public class GameEngine : MonoBehaviour
             emptygroup.GetComponent<GridLayoutGroup>().enabled = true;
             emptygroup.transform.localScale = new Vector3(1, 1, 1);
             emptygroup.transform.localPosition = new Vector3(0, 0, 0);
-            for (int i = 6 * j; i < itemCardSouvenirTweet.Count; i++)
+            for (int i = 6 * j; i < itemCardSouvenirsInOrder.Count; i++)
             {
-                itemCardSouvenirTweet[i].transform.SetParent(emptygroup.transform);
-                itemCardSouvenirTweet[i].transform.localScale = new Vector3(1, 1, 1);
-                itemCardSouvenirTweet[i].transform.localPosition = new Vector3(0, 0, 0);
+                itemCardSouvenirsInOrder[i].transform.SetParent(emptygroup.transform);
+                itemCardSouvenirsInOrder[i].transform.localScale = new Vector3(1, 1, 1);
+                itemCardSouvenirsInOrder[i].transform.localPosition = new Vector3(0, 0, 0);
             }
         }
 
@@ -1430,11 +1430,11 @@ public class GameEngine : MonoBehaviour
                 {
                     Destroy(parentTf.GetChild(0).gameObject);
                 }
-                GameObject dispPlayer = Instantiate(Resources.Load<GameObject>("Store/Products/Shoes/" + prop.address));
-                dispPlayer.transform.SetParent(parentTf);
-                dispPlayer.transform.localScale = new Vector3(1, 1, 1);
-                dispPlayer.transform.localPosition = new Vector3(0, 0, 0);
-                dispPlayer.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
+                GameObject dispShoe = Instantiate(Resources.Load<GameObject>("Store/Products/Shoes/" + prop.address));
+                dispShoe.transform.SetParent(parentTf);
+                dispShoe.transform.localScale = new Vector3(1, 1, 1);
+                dispShoe.transform.localPosition = new Vector3(0, 0, 0);
+                dispShoe.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
 
 
                 if (!pd.currentData.itemPurchasedShoes.Contains(product))
@@ -1522,11 +1522,11 @@ public class GameEngine : MonoBehaviour
                 {
                     Destroy(parentTf.GetChild(0).gameObject);
                 }
-                GameObject dispPlayer = Instantiate(Resources.Load<GameObject>("Store/Products/Shoes/" + prop.address));
-                dispPlayer.transform.SetParent(parentTf);
-                dispPlayer.transform.localScale = new Vector3(1, 1, 1);
-                dispPlayer.transform.localPosition = new Vector3(0, 0, 0);
-                dispPlayer.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
+                GameObject dispShoe = Instantiate(Resources.Load<GameObject>("Store/Products/Shoes/" + prop.address));
+                dispShoe.transform.SetParent(parentTf);
+                dispShoe.transform.localScale = new Vector3(1, 1, 1);
+                dispShoe.transform.localPosition = new Vector3(0, 0, 0);
+                dispShoe.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
 
 
                 if (pd.currentData.equippedShoes == product)

@@ -111,7 +111,7 @@ public class PlayerData : Singleton<PlayerData>
         return itemData.shoesProperties[tempIdx];
     }
 
-    public Coins_Properties GetRunnerInfo(int itemNumber)
+    public Coins_Properties GetCoinInfo(int itemNumber)
     {
         return itemData.coinProperties[itemNumber];
     }

@@ -89,8 +89,8 @@ public class PreparationMgr : MonoBehaviour
 			var newShadow = Instantiate (shadowPrefab).GetComponent<Shadow>();
 			newShadow.linkedObject = enemies [i].runner;
 		}
-		var new2Shadow = Instantiate (shadowPrefab).GetComponent<Shadow>();
-		new2Shadow.linkedObject = referee.runner;
+		var refereeShadow = Instantiate (shadowPrefab).GetComponent<Shadow>();
+		refereeShadow.linkedObject = referee.runner;
 
 		// The waits below set the order: the camera move ends, the coin drops, its sound plays,
 		// and the prompt appears.
