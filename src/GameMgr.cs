@@ -1057,7 +1057,7 @@ public class GameMgr : MonoBehaviour
 		capsuleImage.canvasRenderer.SetAlpha(0f);
 
 		Referee[] temp1 = new Referee[3];
-		List<int> temp2 = Enumerable.Range(0, 3).ToList<int>();
+		List<int> temp2 = Enumerable.Range(0, 3).ToList();
 
 		for (int i = 0; i < 3; i++)
 		{
